@@ -50,5 +50,15 @@ namespace WelcomeWebPart.Tests
             Assert.Contains(line, html);
             Assert.Contains(fragment, html);
         }
+
+        [Theory]
+        [InlineData("CONTOSO\\nobody", "No user profile found for CONTOSO\\nobody")]
+        [InlineData("CONTOSO\\dave", "Object reference not set to an instance of an object")]
+        public void ShowsWhyTheProfileCannotBeRead(string account, string message)
+        {
+            string html = Page(account);
+            Assert.Contains(message + "<br/>The cause could be anything including invalid personal site URL", html);
+            Assert.DoesNotContain("<table", html);
+        }
     }
 }

@@ -29,6 +29,9 @@ namespace WelcomeWebPart
         static string sPersonalSiteURL;
         private string sDefaultPictureURL = String.Empty;
 
+        //Mono's WebPart leaves Direction unimplemented, and the error message's Render reads it
+        public override ContentDirection Direction { get; set; }
+
         [Personalizable(PersonalizationScope.Shared)]
         [WebBrowsable(true)]
         [WebDisplayName("Default Picture Url")]
