@@ -72,7 +72,7 @@ namespace Microsoft.Office.Server.UserProfiles
             {
                 if ((string)profile.Attribute("AccountName") == accountName)
                 {
-                    return new UserProfile(profile);
+                    return new UserProfile { properties = profile };
                 }
             }
             throw new ArgumentException("No user profile found for " + accountName);
@@ -81,12 +81,7 @@ namespace Microsoft.Office.Server.UserProfiles
 
     public class UserProfile
     {
-        private XElement properties;
-
-        internal UserProfile(XElement properties)
-        {
-            this.properties = properties;
-        }
+        internal XElement properties;
 
         public UserProfileValueCollection this[string property]
         {
