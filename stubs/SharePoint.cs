@@ -90,7 +90,11 @@ namespace Microsoft.Office.Server.UserProfiles
 
         public SPSite PersonalSite
         {
-            get { return properties.Attribute("PersonalSite") == null ? null : new SPSite((string)properties.Attribute("PersonalSite")); }
+            get
+            {
+                string url = (string)properties.Attribute("PersonalSite");
+                return url == null ? null : new SPSite(url);
+            }
         }
     }
 
