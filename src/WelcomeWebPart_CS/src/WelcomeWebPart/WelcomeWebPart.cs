@@ -20,13 +20,13 @@ namespace WelcomeWebPart
         public WelcomeWebPart()
         { }
 
-        static string sFullName = String.Empty;
-        static string sTitle = String.Empty;
-        static string sDepartment = String.Empty;
-        static string sPictureURL = String.Empty;
-        static string sSalutations = String.Empty;
-        static string sPortalName = String.Empty;
-        static string sPersonalSiteURL;
+        private string sFullName = String.Empty;
+        private string sTitle = String.Empty;
+        private string sDepartment = String.Empty;
+        private string sPictureURL = String.Empty;
+        private string sSalutations = String.Empty;
+        private string sPortalName = String.Empty;
+        private string sPersonalSiteURL;
         private string sDefaultPictureURL = String.Empty;
 
         //Mono's WebPart leaves Direction unimplemented, and the error message's Render reads it
@@ -70,12 +70,12 @@ namespace WelcomeWebPart
                     sTitle = (string)profile["Title"].Value ?? "";
                     sDepartment = (string)profile["Department"].Value ?? "";
                     sPictureURL = (string)profile["PictureURL"].Value ?? DefaultPictureURL;
-                    sPersonalSiteURL = profile.PersonalSite.Url.ToString();
-
-                    using (writer)
+                    using (SPSite personalSite = profile.PersonalSite)
                     {
-                        writer.Write(renderWebPartHTML());
+                        sPersonalSiteURL = personalSite.Url.ToString();
                     }
+
+                    writer.Write(renderWebPartHTML());
                 }
             }
             catch (Exception er)
