@@ -72,7 +72,7 @@ namespace WelcomeWebPart
                     sPictureURL = (string)profile["PictureURL"].Value ?? DefaultPictureURL;
                     using (SPSite personalSite = profile.PersonalSite)
                     {
-                        sPersonalSiteURL = personalSite.Url.ToString();
+                        sPersonalSiteURL = personalSite.Url;
                     }
 
                     writer.Write(renderWebPartHTML());
